@@ -4,10 +4,9 @@ using System.Collections.Generic;
 using System.IO;
 using Assets.Code.Screens.PlayScreen;
 using Assets.Code.Utils;
-using com.beltelor.TLPLib.Components.Interfaces;
-using com.beltelor.TLPLib.Concurrent;
-using com.beltelor.TLPLib.Logger;
-using com.beltelor.TLPLib.Static;
+using com.beltelor.LORVARELLib.Components.Interfaces;
+using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.LORVARELLib.Logger;
 using UnityEngine;
 
 public class TakeScreenshot : MonoBehaviour

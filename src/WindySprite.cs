@@ -1,5 +1,6 @@
 using System;
 using Assets;
+using JetBrains.Annotations;
 using UnityEngine;
 
 [ExecuteInEditMode, DisallowMultipleComponent]
