@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Reflection;
 using Assets.Code.Cars;
 using Assets.Code.CarVisuals;

@@ -6,7 +6,6 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 static class TestUtil {
-  /// <summary>Sets a serialized field, as the engine does when it loads an object.</summary>
   public static void set(object o, string field, object value) {
     var t = o.GetType();
     while (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null) t = t.BaseType;

@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace Assets {
   public static class WindySpriteHelper {
-    /// <summary>Cache key of a wind mesh.</summary>
     public record WindySpriteData(Sprite sprite, WindySprite.Type type, byte shift);
 
     static Material defaultMaterial;

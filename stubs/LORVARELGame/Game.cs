@@ -1,5 +1,6 @@
-// Stand-in for the maker's game library: IAP data, serializable options and ages.
+// Stand-in for the maker's game library: IAP data, serializable options, ages, and its ads and billing services.
 using System;
+using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Functional;
 using UnityEngine;
 
@@ -11,6 +12,20 @@ namespace com.beltelor.LORVARELGame.Purchases {
     public void onValidate() {
       if (string.IsNullOrWhiteSpace(androidSku)) throw new ArgumentException("IAP has no Android SKU");
     }
+  }
+
+  public class IAB {
+    public Future<Option<Unit>> billingSupported = Future<Option<Unit>>.async(p => p.complete(new Unit().some()));
+  }
+}
+
+namespace com.beltelor.LORVARELGame.AdNetworks {
+  public class AdsInit {
+    public readonly Future<Ads> future = Future<Ads>.async(p => p.complete(new Ads()));
+  }
+
+  public class Ads {
+    public bool rewardedAdAvailable => false;
   }
 }
 

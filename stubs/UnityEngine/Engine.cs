@@ -15,7 +15,6 @@ namespace UnityEngine {
     public static float time, timeScale = 1;
   }
 
-  /// <summary>The host says which keys went down this frame.</summary>
   public static class Input {
     public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
     public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
@@ -33,7 +32,7 @@ namespace UnityEngine {
     public static string dataPath = Path.Combine(Directory.GetCurrentDirectory(), "Assets");
     public static bool isEditor, isMobilePlatform;
     public static void CaptureScreenshot(string filename, int superSize) =>
-      File.WriteAllBytes(filename, new Texture2D(Screen.width * Math.Max(1, superSize), Screen.height * Math.Max(1, superSize)).EncodeToPNG());
+      File.WriteAllBytes(filename, new Texture2D(Screen.width, Screen.height).EncodeToPNG());
   }
 
   public static class Debug {
@@ -41,7 +40,6 @@ namespace UnityEngine {
     public static void Log(object message) => Console.WriteLine(message);
   }
 
-  /// <summary>Assets by path, as the host has loaded them.</summary>
   public static class Resources {
     public static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
     public static T Load<T>(string path) where T : Object => assets.GetValueOrDefault(path) as T;
@@ -87,7 +85,6 @@ namespace UnityEngine {
   }
 
   public class Collider2D : Component {
-    /// <summary>The nearest rigidbody up the parents.</summary>
     public Rigidbody2D attachedRigidbody {
       get {
         for (var t = transform; t; t = t.parent) {

@@ -62,18 +62,11 @@ namespace UnityEngine {
       foreach (var c in components.ToList()) if (value) c.awaken(); else c.invoke("OnDisable");
     }
 
-    /// <summary>Calls Awake, then OnEnable, as Unity does; a Transform added here replaces the old one.</summary>
+    /// <summary>Calls Awake, then OnEnable, as Unity does; a Transform added to a new object replaces its own.</summary>
     public T AddComponent<T>() where T : Component {
       var c = Activator.CreateInstance<T>();
       c.gameObject = this;
-      if (c is Transform t) {
-        var old = transform;
-        components[0] = t;
-        t.localPosition = old.localPosition;
-        t.SetParent(old.parent, false);
-        foreach (var child in old.children.ToList()) child.SetParent(t, false);
-        old.SetParent(null, false);
-      }
+      if (c is Transform) components[0] = c;
       else components.Add(c);
       if (active) c.awaken();
       return c;

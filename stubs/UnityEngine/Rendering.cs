@@ -23,7 +23,6 @@ namespace UnityEngine {
     public void ReadPixels(Rect source, int destX, int destY) {}
     public void Apply() {}
 
-    /// <summary>An 8-bit RGB PNG of the texture's size.</summary>
     public byte[] EncodeToPNG() {
       var pixels = new MemoryStream();
       using (var z = new ZLibStream(pixels, CompressionLevel.Fastest)) z.Write(new byte[(width * 3 + 1) * height]);

@@ -6,7 +6,6 @@ using UnityEngine;
 namespace Assets.Code.CarVisuals {
   public class CarSprites : ScriptableObject {}
 
-  /// <summary>The component of a generated car sprites prefab.</summary>
   public class CarSpritesReference : MonoBehaviour {
     public CarSprites reference;
   }

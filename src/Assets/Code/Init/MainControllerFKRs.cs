@@ -17,7 +17,6 @@ using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Reactive;
 using Code.Screens.Forwarded;
 using Common.Menu;
-using TypeSafe;
 using UnityEngine;
 using Assets.Code.Configuration;
 

@@ -10,7 +10,6 @@ namespace Assets.Code.Screens.PlayScreen {
   }
 
   public class PlayScreen : MonoBehaviour {
-    /// <summary>The play screen while one exists.</summary>
     public static Option<PlayScreen> instance { get; private set; }
 
     public GameObject[] controls;
