@@ -121,8 +121,8 @@ public class CarTests {
     anims.cars = new BaseCar[] { car };
     var goPressed = RxRef.a(false);
     var hit = new Subject<Unit>();
-    var invulnerable = RxRef.a(false);
-    new SkateboardAnimations.Init(anims, goPressed, RxRef.a(false), hit, RxRef.a(30f), invulnerable);
+    var (railing, invulnerable) = (RxRef.a(false), RxRef.a(false));
+    new SkateboardAnimations.Init(anims, goPressed, railing, hit, RxRef.a(30f), invulnerable);
     string after(float time, float vx = 0, float vy = 0) {
       Time.time = time;
       car.body.velocity = new Vector2(vx, vy);
@@ -137,6 +137,9 @@ public class CarTests {
     car.wheels[0].OnCollisionEnter2D(null);
     Assert.Equal("rideAnimation", after(1, vx: 3));
     Assert.True(skeleton.loop);
+    railing.value = true;
+    Assert.Equal("railingAnimation", after(1));
+    railing.value = false;
     Assert.Equal("idleAnimation", after(1));
 
     goPressed.value = true;

@@ -70,6 +70,7 @@ public class ScreenTests {
 
   [Fact]
   public void screenshotWithoutUiNeedsThePlayScreenAndMobileBuildsDropTheTaker() {
+    foreach (var play in PlayScreen.instance) Object.Destroy(play.gameObject);
     var ts = screenshotTaker();
     Assert.Contains("only available on PlayScreen", captureLog(() => press(ts, KeyCode.U)));
     Application.isMobilePlatform = true;
