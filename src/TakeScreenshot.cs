@@ -160,6 +160,7 @@ public class TakeScreenshot : MonoBehaviour
 
 		var bytes = screenShot.EncodeToPNG();
 		File.WriteAllBytes(filePath, bytes);
+		DestroyObject(screenShot);
 	}
 
 	/// <summary>
