@@ -37,7 +37,7 @@ public class StartTests {
     Assert.Equal(new[] { typeof(AdsInitPartFKRs), typeof(ScreensInitPartFKR), typeof(PurchasesInitPartFKRs) }, parts.Select(p => p.GetType()));
     var screens = ((ScreensInitPartFKR) parts[1]).args;
     Assert.Equal(new[] { true, false }, screens.wModels.Select(w => w.isUnlocked.value));
-    Assert.Same(screens.wModels[0], screens.tailCutMode);
+    Assert.Same(screens.wModels[0], screens.selectedWorld);
     Assert.True(screens.carUnlockController.isEmpty);
     one<GameCoinsView>(start.buttonsPanel);
     one<DailyRewards>(start.screens.transform);

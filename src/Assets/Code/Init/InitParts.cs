@@ -29,7 +29,7 @@ namespace Assets.Code.Init {
 
   public record ScreensInitPartArgs(
     DataForGameTypeFKR gameData, GameFlavor flavor, WorldModel[] wModels, GamePrefs gamePrefs, GameObject screens,
-    RateUs rateUs, Transform additionalButtonsPanel, WorldModel tailCutMode, AdsInitPartFKRs ads, GameObject menuTerrain,
+    RateUs rateUs, Transform additionalButtonsPanel, WorldModel selectedWorld, AdsInitPartFKRs ads, GameObject menuTerrain,
     Analytics analytics, IAB iab, LorvarelConfig lorvarelConfig, GameConfigCommon gameConfig, FKRsGameConfig carsGameConfig,
     DialogFactory dialogFactory, Option<Texture2D> mainLogoTextureReplacement, LorvarelXPromoConfig lorvarelXPromoConfig,
     Option<CarUnlocksController> carUnlockController, bool needOverrideCarUnlockedTexts,

@@ -170,7 +170,7 @@ namespace Assets.Code.Init {
             args.screens,
             args.rateUs,
             args.additionalButtonsPanel,
-            tailCutMode: selectedWorld,
+            selectedWorld: selectedWorld,
             ads: ads,
             menuTerrain: args.commonArgs.menuTerrain,
             analytics: args.analytics,
