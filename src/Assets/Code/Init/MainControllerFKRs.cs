@@ -84,8 +84,7 @@ namespace Assets.Code.Init {
       // Vector2.one. The Y offset is mirrored, so a y of 40 becomes -40.
       if (!gameConfig.carSelectCfg.newCarUnlockingModelEnabled.isDefined) {
         var rt = buyBoxButton.GetComponent<RectTransform>();
-        var enabled = gameConfig.carSelectCfg.newCarUnlockingModelEnabled.isDefined;
-        var anchorForce = enabled ? rt.anchorMin : Vector2.one;
+        var anchorForce = Vector2.one;
         buyBoxButton.addCommentComponent(
           $"Anchor of this {nameof(RectTransform)} has been forced " +
           $"to {anchorForce} from " +
