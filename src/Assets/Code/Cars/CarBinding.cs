@@ -43,7 +43,7 @@ namespace Assets.Code.Cars {
     private const string resourcesSubDir = "CarSprites";
 
     public static readonly PathStr generatedSubDir =
-      PathStr.a("Assets") / "Generated" / "Resources" / "CarSprites";
+      PathStr.a("Assets") / "Generated" / "Resources" / resourcesSubDir;
 
     private string prefabName => $"{iapData.androidSku}.prefab";
     public PathStr carSpritesEditorResourcePath => generatedSubDir / prefabName;
